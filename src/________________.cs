@@ -239,6 +239,7 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 				row[0] = this.sr.ReadLine();
 				this.DTable.Rows.Add(row);
 			}
+			this.dataGridView1.AutoResizeColumns();
 			this.ec = this.sr.CurrentEncoding;
 			switch (this.ec.CodePage)
 			{
