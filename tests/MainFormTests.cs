@@ -11,7 +11,7 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換.Tests
 
 	// Each test starts the program through its own Main, does its job on the shown MainForm,
 	// and ends it with 終了Btn. A timer answers the modal dialogs (OK, or Cancel when cancel is set).
-	public class MainFormTests
+	public class MainFormTests : IDisposable
 	{
 		// 日本語 in EUC-JP, and what it is in Shift-JIS
 		private static readonly byte[] Euc = { 0xC6, 0xFC, 0xCB, 0xDC, 0xB8, 0xEC };
@@ -19,6 +19,11 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換.Tests
 		private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
 		private readonly List<string> dialogs = new List<string>();
 		private bool cancel;
+
+		public void Dispose()
+		{
+			Directory.Delete(this.dir, true);
+		}
 
 		private static T Get<T>(MainForm form, string name)
 		{
