@@ -222,11 +222,11 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 			this.Close();
 		}
 
-		private void DspTextFile(bool mpde)
+		private void DspTextFile(bool detectEncodingFromByteOrderMarks)
 		{
 			try
 			{
-				this.sr = new StreamReader(this.TextFile, this.ec, mpde);
+				this.sr = new StreamReader(this.TextFile, this.ec, detectEncodingFromByteOrderMarks);
 			}
 			catch (Exception)
 			{
@@ -337,9 +337,9 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose(bool e)
+		protected override void Dispose(bool disposing)
 		{
-			if (e)
+			if (disposing)
 			{
 				try
 				{
