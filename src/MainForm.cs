@@ -50,10 +50,9 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 
 		private void DisposeComponents()
 		{
-			IContainer container = this.components;
-			if (container != null)
+			if (this.components != null)
 			{
-				container.Dispose();
+				this.components.Dispose();
 			}
 		}
 
@@ -205,12 +204,10 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 
 		private void MainForm_Load(object sender, EventArgs e)
 		{
-			DataSet dataSet = new DataSet();
-			this.DSet = dataSet;
-			dataSet.Tables.Add();
-			DataTable table = this.DSet.Tables[0];
-			this.DTable = table;
-			table.Columns.Add("F1");
+			this.DSet = new DataSet();
+			this.DSet.Tables.Add();
+			this.DTable = this.DSet.Tables[0];
+			this.DTable.Columns.Add("F1");
 			this.dataGridView1.DataSource = this.DTable;
 			this.ec = Encoding.GetEncoding("shift-jis");
 			this.文字ｺｰﾄﾞCB.SelectedIndex = 0;
