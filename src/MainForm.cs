@@ -5,7 +5,6 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 	using System.ComponentModel;
 	using System.Drawing;
 	using System.IO;
-	using System.Runtime.ExceptionServices;
 	using System.Text;
 	using System.Windows.Forms;
 	using System.Data;
@@ -333,7 +332,6 @@ namespace ﾃｷｽﾄﾌｧｲﾙ文字ｺｰﾄﾞ変換
 			this.sw.Close();
 		}
 
-		[HandleProcessCorruptedStateExceptions]
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
